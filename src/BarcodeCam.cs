@@ -1,0 +1,67 @@
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using ZXing;
+using LitJson;
+using UnityEngine.Analytics;
+
+
+/// <summary>
+/// Turns the uploaded picture's link in SavePicAndShow.Lastresult into a 512x512 QR sprite shown on
+/// EWM.
+/// </summary>
+public class BarcodeCam : MonoBehaviour {
+    public Texture2D encoded;
+	public static bool build = false;
+	public Transform EWM;
+	public static Transform pic = null;
+
+	private void Take(){
+		// color texture
+		this.encoded = new Texture2D(512,512);
+
+		// encode barcode
+		var w = SavePicAndShow.Lastresult;;
+        // UTF-8 lets non-ASCII characters in the link be encoded correctly.
+        var opt = new System.Collections.Generic.Dictionary<EncodeHintType, object>(); //增加编码格式设置
+        opt.Add(EncodeHintType.CHARACTER_SET, "UTF-8");
+
+        var encoded = new MultiFormatWriter().encode(w, BarcodeFormat.QR_CODE, 512, 512, opt); 
+
+		// get a texture
+		var length = encoded.Width;
+		var width = encoded.Width;
+
+		for (var columns = 0 ; columns < length ; columns++) 
+		{ 
+			for (var rows = 0 ; rows < width ; rows++) 
+			{ 
+				if(encoded[columns,rows]) 
+				{ 
+					// SetPixel takes x first, so the inner index is used as the x coordinate.
+					this.encoded.SetPixel(rows , columns , Color.black); 
+				} 
+				else 
+				{ 
+					this.encoded.SetPixel(rows , columns , Color.white); 
+				} 
+			}
+		}
+		// Apply sends the SetPixel changes to the GPU; without it the sprite shows stale pixels.
+		this.encoded.Apply();
+		EWM.GetComponent<Image> ().sprite = 
+			Sprite.Create ((Texture2D)this.encoded, new Rect (0, 0,512,512), new Vector2 (0.5f, 0.5f));
+	}
+		
+	// Update is called once per frame
+	void Update () {
+		if (SavePicAndShow.isPostPic) {
+			Take ();
+			build = false;
+			// Clearing the flag makes Take run once per finished upload.
+			SavePicAndShow.isPostPic = false;
+		}
+	}
+}
