@@ -46,6 +46,7 @@ public class AndroidAPI : MonoBehaviour {
     public void Share()
     {
 
+        pictureUrl = SavePicAndShow.Lastresult;
         canShare = true;
     }
 }

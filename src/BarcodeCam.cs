@@ -55,6 +55,10 @@ public class BarcodeCam : MonoBehaviour {
 			Sprite.Create ((Texture2D)this.encoded, new Rect (0, 0,512,512), new Vector2 (0.5f, 0.5f));
 	}
 		
+	void Start () {
+		pic = EWM;
+	}
+
 	// Update is called once per frame
 	void Update () {
 		if (SavePicAndShow.isPostPic) {

@@ -447,10 +447,10 @@ public class GetMessage : MonoBehaviour {
      void ClearItem(string str) {
          if (str == "clear") {
 
-             this.DestoryIcon();
-             this.CloseInfoOrGalle();
              Debug.Log("关闭分屏界面##############################");
              CloseSlipWin();     
+             this.DestoryIcon();
+             this.CloseInfoOrGalle();
              
          }
      }

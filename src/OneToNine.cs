@@ -17,6 +17,7 @@ public class OneToNine : MonoBehaviour
     void Start()
     {
         isSlipScreen = false;
+        _instance = this;
 
         BundleGlass.nineScreen = nineScreen;
     }
