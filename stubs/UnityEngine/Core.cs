@@ -81,7 +81,7 @@ namespace UnityEngine
         public static float realtimeSinceStartup;
     }
 
-    public enum KeyCode { None, Backspace, Escape }
+    public enum KeyCode { None, Backspace }
 
     /// <summary>The pointer and keys as the host set them for this frame.</summary>
     public static class Input

@@ -20,7 +20,7 @@ namespace UnityEngine
         public static implicit operator bool(Object o) { return !IsNull(o); }
         public override bool Equals(object other) { return other is Object o ? this == o : other == null && IsNull(this); }
         public override int GetHashCode() { return base.GetHashCode(); }
-        public override string ToString() { return name + " (" + GetType().FullName + ")"; }
+        public override string ToString() { return destroyed ? "null" : name + " (" + GetType().FullName + ")"; }
 
         public static Object Instantiate(Object original) { return Instantiate<Object>(original); }
 
@@ -54,7 +54,6 @@ namespace UnityEngine
 
         public int layer;
         public Transform transform { get; private set; }
-        public GameObject gameObject { get { return this; } }
         public bool activeSelf { get { return activeSelfValue; } }
         public bool activeInHierarchy { get { return activeSelfValue && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); } }
         public bool active { get { return activeInHierarchy; } }
