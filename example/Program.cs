@@ -60,7 +60,7 @@ public static class Program
     }
 
     // Any scene object of that name, active or not.
-    static GameObject Find(string name) { return Player.SceneObjects().First(g => g.name == name); }
+    public static GameObject Find(string name) { return Player.SceneObjects().First(g => g.name == name); }
 
     // A tap reaches an active object that has a Button (frames and their copies share the tiles'
     // names): its Button while enabled, or else its Toggle.

@@ -53,7 +53,7 @@ public abstract class Session : IDisposable
 
     protected void TryOn(params string[] tiles) { foreach (string tile in tiles) Run("click " + tile, "frames 3"); }
 
-    protected static GameObject Find(string name) => Player.SceneObjects().First(g => g.name == name);
+    protected static GameObject Find(string name) => Program.Find(name);
 
     protected static Transform[] Children(string name) => Find(name).transform.Cast<Transform>().ToArray();
 
