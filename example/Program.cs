@@ -18,7 +18,9 @@ public static class Program
     /// <summary>DIR is where the Android app put the icons and bundles, and where photos go.</summary>
     public static void Start(string dir)
     {
-        Application.persistentDataPath = Application.dataPath = Path.GetFullPath(dir);
+        Application.persistentDataPath = Path.GetFullPath(dir);
+        // As on Android, where dataPath is the app's package file, nothing can be written into it.
+        Application.dataPath = typeof(Program).Assembly.Location;
         Player.RegisterScene(0, () => Add<ReceiveJson>("ReceiveJson"));
         Player.RegisterScene(1, BuildScene1);
         Player.LoadScene(0);

@@ -34,6 +34,8 @@ public class AndroidAPI : MonoBehaviour {
             AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
             AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity");
             jo.Call("StartActivity", pictureUrl);
+            jo.Dispose();
+            jc.Dispose();
             canShare = false;
             pictureUrl = null;
             timer = 0;

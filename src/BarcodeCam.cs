@@ -19,7 +19,8 @@ public class BarcodeCam : MonoBehaviour {
 	public static Transform pic = null;
 
 	private void Take(){
-		// color texture
+		// color texture; the one from the previous upload is released
+		Destroy(this.encoded);
 		this.encoded = new Texture2D(512,512);
 
 		// encode barcode

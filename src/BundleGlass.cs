@@ -203,11 +203,14 @@ public class BundleGlass : MonoBehaviour {
     /// <summary>
     /// Loads a frame only when faceObject has no child of that name, so each model is downloaded
     /// and instantiated at most once. Either way the frame is then swapped in by EnchangeModel.
+    /// While a load is under way, isClick is false and further clicks leave the swap to that load.
     /// </summary>
     IEnumerator LoadObjOneByOne(string path, string indexName)
     {
         if (!GameObject.Find("faceObject").transform.FindChild(indexName))
         {
+            if (!isClick) yield break;
+            isClick = false;
             string assetbundlePath = path + indexName + ".assetbundle";
             // The catalogue version is the cache version, so raising it in the JSON forces every
             // bundle to download again.
@@ -249,7 +252,7 @@ public class BundleGlass : MonoBehaviour {
                 glassesObj2.transform.FindChild("Sphere002").gameObject.layer = 8;
             }
 
-            glassesObj2.transform.rotation = new Quaternion(0, 0, 0, 0);
+            glassesObj2.transform.rotation = Quaternion.identity;
             // This must run before EnchangeModel, since the split screen and JudgeIsOn index the
             // loaded frames by their order.
             RunScript.glassesList.Add(glassesObj2.transform);
@@ -259,6 +262,8 @@ public class BundleGlass : MonoBehaviour {
 
             // Unload(false) frees the bundle but keeps the instantiated objects alive.
             bundle.assetBundle.Unload(false);
+            bundle.Dispose();
+            isClick = true;
         }
         EnchangeModel(glassesObj2);
     }

@@ -53,17 +53,17 @@ public class GetInfo : MonoBehaviour {
 
         WWW img = new WWW(path);
         yield return img;
-        Texture2D texutre2D = new Texture2D(1536, 2048);
-        // The texture from the download replaces the freshly allocated one, so the 1536 by 2048
-        // size has no effect.
+        Texture2D texutre2D;
+        // The texture comes from the download, and is released once it has been sent.
         texutre2D = img.texture;
 
         byte[] photo = texutre2D.EncodeToJPG();
 
         WWWForm wwwform = new WWWForm();
         wwwform.AddBinaryData("img", photo, "img.jpg");
-        WWW getData = new WWW("http://m.faceme.me/api/v2/detection.php?action=detect", wwwform);
+        WWW getData = new WWW("https://m.faceme.me/api/v2/detection.php?action=detect", wwwform);
         yield return getData;
+        Destroy(texutre2D);
        Debug.Log(getData.text);
     }
    

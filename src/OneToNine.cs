@@ -74,12 +74,16 @@ public class OneToNine : MonoBehaviour
             AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
             AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity");
             jo.Call("hideBackPress", "隐藏返回键");
+            jo.Dispose();
+            jc.Dispose();
         }
         else
         {
             AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
             AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity");
             jo.Call("showBackPress", "显示返回键");
+            jo.Dispose();
+            jc.Dispose();
         }
 
         //显示或关闭眼镜信息展示区

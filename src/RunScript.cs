@@ -147,7 +147,7 @@ public class RunScript : MonoBehaviour {
                 o.transform.FindChild("Sphere002").GetComponent<Renderer>().material = glassMat;
                 o.transform.FindChild("Sphere001").gameObject.layer = 8;
                 o.transform.FindChild("Sphere002").gameObject.layer = 8;
-                o.transform.rotation = new Quaternion(0,0,0,0);
+                o.transform.rotation = Quaternion.identity;
                 glassesList.Add(o.transform);
                 yield return o;
             }
@@ -155,6 +155,7 @@ public class RunScript : MonoBehaviour {
         // Unload(false) frees the bundle but leaves the instantiated frames and their assets
         // loaded.
         bundle.assetBundle.Unload(false);
+        bundle.Dispose();
     }
     void LoadMainGameObject1(string path,string name) {
         needLayout.GetComponent<GridLayoutGroup>().enabled = true;
@@ -189,6 +190,7 @@ public class RunScript : MonoBehaviour {
 
 
         bundle.assetBundle.Unload(false);//(4)
+        bundle.Dispose();
     }
     /// <summary>
     /// Copies a frame under targetPos for the info view and registers it in TakeAround.toInfoModle
@@ -219,7 +221,9 @@ public class RunScript : MonoBehaviour {
             yield return bundle;
             Texture2D texture = new Texture2D(388, 367);
             texture = bundle.texture;
-            DestroyImmediate(icon.sprite.texture, true);
+            bundle.Dispose();
+            // Every tile starts with the prefab's sprite, whose texture is shared and stays.
+            if (icon.sprite != GlassesIcon.transform.GetChild(0).GetComponent<Image>().sprite) DestroyImmediate(icon.sprite.texture, true);
             Sprite sp = new Sprite();
             // The downloaded image must be at least 388 by 367 pixels, or Sprite.Create rejects
             // the rect.
@@ -236,7 +240,8 @@ public class RunScript : MonoBehaviour {
             yield return bundle;
             Texture2D texture = new Texture2D(388, 367);
             texture = bundle.texture;
-            DestroyImmediate(icon.sprite.texture, true);
+            bundle.Dispose();
+            if (icon.sprite != GlassesIcon.transform.GetChild(0).GetComponent<Image>().sprite) DestroyImmediate(icon.sprite.texture, true);
             Sprite sp = new Sprite();
             sp = Sprite.Create(texture, new Rect(0, 0, 388, 367),new Vector2(0.5f,0.5f));
             icon.sprite = sp;

@@ -17,7 +17,7 @@ public class SavePicAndShow : MonoBehaviour {
 	public Transform EWM;
 	public Transform can;
 
-    string url = "http://api.image-share.example/api/attach/image/add";
+    string url = "https://api.image-share.example/api/attach/image/add";
 	bool wait;
 	float timer;
 	public static string Lastresult = null;
@@ -82,6 +82,8 @@ public class SavePicAndShow : MonoBehaviour {
 		byte[] imagebytes = tex.EncodeToPNG ();// 生成png格式的图片
 		tex.Compress (false);
 
+		// The previews show this capture's texture from here on, so the previous capture's is released.
+		if (myTexAdd.sprite) Destroy (myTexAdd.sprite.texture);
 		myTexAdd.sprite = Sprite.Create ((Texture2D)tex, new Rect (0, 0, UnityEngine.Screen.width, UnityEngine.Screen.height), new Vector2 (0.5f, 0.5f));
 		bigTex.sprite = Sprite.Create ((Texture2D)tex, new Rect (0, 0, UnityEngine.Screen.width, UnityEngine.Screen.height), new Vector2 (0.5f, 0.5f));
 
@@ -90,17 +92,15 @@ public class SavePicAndShow : MonoBehaviour {
 
 
 		// 保存截图
-		string path = Application.dataPath + "/screencapture2.png";
+		string path = Application.persistentDataPath + "/screencapture2.png";
 		var fs = new FileStream (path, FileMode.Create);
 		fs.Write (imagebytes, 0, imagebytes.Length);
 		fs.Close ();
-		Destroy (tex);
 
         //截图并保存到手机相册
         string fileExt = ".png";
-        // The hour uses a 12-hour clock, so the same clock time in the morning and afternoon of
-        // one day gives the same name.
-        string date = DateTime.Now.ToString("hh-mm-ss_dd-MM-yy");
+        // The hour uses a 24-hour clock, so the morning and afternoon of one day give different names.
+        string date = DateTime.Now.ToString("HH-mm-ss_dd-MM-yy");
         string screenshotFilename = "MyScreenshot_" + date + fileExt;
         path = "/../../../../DCIM/Camera/" + screenshotFilename;
         Debug.Log("打印路径————" + path);
@@ -151,7 +151,7 @@ public class SavePicAndShow : MonoBehaviour {
 			print("imgPath: " + dataimage["imgPath"]);
 				// imgPath from the JSON reply is joined to the host to form the link in the QR
 				// code.
-				Lastresult = "http://api.image-share.example" + dataimage ["imgPath"];
+				Lastresult = "https://api.image-share.example" + dataimage ["imgPath"];
 				Debug.Log (Lastresult);
 		}
 		isPostPic = true;

@@ -136,7 +136,7 @@ public class SliptTakePhoto : MonoBehaviour
         WWW img = new WWW(path);
         yield return img;
 
-        Texture2D texutre2D = new Texture2D(1536, 2048);
+        Texture2D texutre2D;
 
         texutre2D = img.texture;
         byte[] photo = texutre2D.EncodeToJPG();
@@ -147,7 +147,7 @@ public class SliptTakePhoto : MonoBehaviour
         WWWForm wwwform = new WWWForm();
         wwwform.AddBinaryData("img", photo, "img.jpg");
 
-        WWW getData = new WWW("http://m.facedetect.example/api/v2/detection.php?action=detect", wwwform);
+        WWW getData = new WWW("https://m.facedetect.example/api/v2/detection.php?action=detect", wwwform);
         yield return getData;
         Destroy(texutre2D);
        

@@ -9,10 +9,11 @@ public class Wait : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-        // Start runs only once, so the timer is not reset on reactivation and the object hides
-        // again at once.
+        // Start runs only once, so the timer is reset on hiding, and a reactivated object stays
+        // for the full interval again.
         timer += Time.deltaTime;
         if(timer > 1.5f) {
+            timer = 0;
             this.gameObject.SetActive(false);
         }
 	}

@@ -40,6 +40,7 @@ public class JobTests : Session
         Assert.False(Find("zhe").activeSelf);
         Assert.Equal("Romeo Gigli CL92033_H01/C2", TextOf(Find("Selected").transform, 1));
         Assert.Same(tiles[0].GetChild(0).GetComponent<Image>().sprite, Find("Selected").GetComponent<SelectedGlasses>().icon.sprite);
+        Assert.True(Find("RunScript").GetComponent<RunScript>().GlassesIcon.transform.GetChild(0).GetComponent<Image>().sprite.texture);
     }
 
     [Fact]
@@ -52,6 +53,9 @@ public class JobTests : Session
         Assert.True(Find("ShowArea").transform.FindChild("RG_9014_C3").gameObject.activeSelf);
         Assert.Equal("3", Children("EWMZone").Single().GetComponent<Image>().sprite.name);
         Assert.Equal("Romeo Gigli RG9014/C3", TextOf(Find("Selected").transform, 1));
+        Run("click RG_9015_C1", "click RG_9015_C1", "frames 3");
+        Assert.Single(Children("faceObject"), t => t.name == "RG_9015_C1");
+        Assert.Equal(8, Find("faceObject").transform.FindChild("RG_9015_C1").gameObject.layer);
     }
 
     [Fact]
@@ -180,8 +184,9 @@ public class JobTests : Session
         TakePhoto();
         Assert.True(File.Exists(Path.Combine(dir, "screencapture2.png")));
         byte[] saved = File.ReadAllBytes(Directory.GetFiles(Path.Combine(dir, "ScreenshotApp"), "MyScreenshot_*.png").Single());
+        Assert.True(Find("Thumbnail").GetComponent<Image>().sprite.texture);
         Assert.Equal(2048, Find("Thumbnail").GetComponent<Image>().sprite.texture.height);
-        Assert.StartsWith("http://api.image-share.example/images/", SavePicAndShow.Lastresult);
+        Assert.StartsWith("https://api.image-share.example/images/", SavePicAndShow.Lastresult);
         Assert.Equal(SavePicAndShow.Lastresult, Decode(Find("ShareQR").GetComponent<Image>().sprite));
         Assert.Equal(saved, await new HttpClient().GetByteArrayAsync(SavePicAndShow.Lastresult));
         Assert.True(Find("UI").activeSelf);
@@ -261,6 +266,9 @@ public class JobTests : Session
         Assert.True(Find("Tip").activeSelf);
         Run("frames 10");
         Assert.False(Find("Tip").activeSelf);
+        Find("Tip").SetActive(true);
+        Run("frames 1");
+        Assert.True(Find("Tip").activeSelf);
     }
 
     [Fact]

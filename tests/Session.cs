@@ -71,7 +71,7 @@ public abstract class Session : IDisposable
     {
         server = Servers.Build(new[] { "--urls", "http://127.0.0.1:0" });
         server.StartAsync().GetAwaiter().GetResult();
-        HttpClient.DefaultProxy = new WebProxy(server.Urls.First());
+        HttpClient.DefaultProxy = new WebProxy("http://" + new Uri(server.Urls.First()).Authority);
     }
 
     /// <summary>Points the proxy setting at a loopback port where nothing listens.</summary>

@@ -142,6 +142,8 @@ namespace UnityEngine
             Calls.Add(call);
             Console.WriteLine("Android: " + call);
         }
+
+        public void Dispose() { }
     }
 
     public class AndroidJavaClass : AndroidJavaObject

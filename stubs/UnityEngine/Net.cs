@@ -1,6 +1,7 @@
 // A plain stand-in for the Unity engine, which can't be had here: WWW reads file:// URLs and sends
-// http:// ones through HttpClient (which honours the http_proxy setting); asset bundles are a text
-// format of this stand-in's own, since Unity's binary format is not rebuilt.
+// http:// and https:// ones through HttpClient (which honours the http_proxy and https_proxy
+// settings); asset bundles are a text format of this stand-in's own, since Unity's binary format is
+// not rebuilt.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -62,6 +63,8 @@ namespace UnityEngine
         public Texture2D texture { get { return Texture2D.Decode(bytes); } }
 
         public AssetBundle assetBundle { get { return AssetBundle.Parse(text); } }
+
+        public void Dispose() { }
     }
 
     /// <summary>
