@@ -53,17 +53,17 @@ public class GetInfo : MonoBehaviour {
 
         WWW img = new WWW(path);
         yield return img;
-        Texture2D texutre2D;
+        Texture2D texture2D;
         // The texture comes from the download, and is released once it has been sent.
-        texutre2D = img.texture;
+        texture2D = img.texture;
 
-        byte[] photo = texutre2D.EncodeToJPG();
+        byte[] photo = texture2D.EncodeToJPG();
 
         WWWForm wwwform = new WWWForm();
         wwwform.AddBinaryData("img", photo, "img.jpg");
         WWW getData = new WWW("https://m.faceme.me/api/v2/detection.php?action=detect", wwwform);
         yield return getData;
-        Destroy(texutre2D);
+        Destroy(texture2D);
        Debug.Log(getData.text);
     }
    

@@ -342,7 +342,7 @@ public class GetMessage : MonoBehaviour {
             string assetbundleName = glassesInfo[i]["assetbundleName"].ToString();
             RunScript.glassesName.Add(assetbundleName);
              // Dictionary.Add throws on a repeated assetbundleName, so the catalogue must be
-             // cleared (DestoryIcon) before loading again.
+             // cleared (DestroyIcon) before loading again.
              RunScript.glassesDic.Add(assetbundleName, new List<string>());
 
             // List order is fixed at 0 name, 1 price, 2 icon, 3 goodId; other scripts read these
@@ -367,7 +367,7 @@ public class GetMessage : MonoBehaviour {
     /// Tears down everything built from the catalogue and resets the build flags so the next
     /// ShowMessage can repopulate without duplicate keys.
     /// </summary>
-    void DestoryIcon()
+    void DestroyIcon()
     {
         RunScript.zhe.SetActive(true);
         List<GameObject> list=new List<GameObject>();
@@ -449,7 +449,7 @@ public class GetMessage : MonoBehaviour {
 
              Debug.Log("关闭分屏界面##############################");
              CloseSlipWin();     
-             this.DestoryIcon();
+             this.DestroyIcon();
              this.CloseInfoOrGalle();
              
          }

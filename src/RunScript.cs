@@ -172,15 +172,15 @@ public class RunScript : MonoBehaviour {
         needLayout.GetComponent<GridLayoutGroup>().enabled = false;
     }
    
-    IEnumerator LoadALLGameObject(string path,string[] galsses) {
+    IEnumerator LoadALLGameObject(string path,string[] glassesNames) {
         // The bundle is cached under version 2, and a different number forces a new download.
-        // myGlasses must already hold at least galsses.Length slots.
+        // myGlasses must already hold at least glassesNames.Length slots.
         WWW bundle = WWW.LoadFromCacheOrDownload(path,2);//(1)
         Debug.Log(bundle.GetHashCode());
         yield return bundle;//(2)
-        for(int i =0;i<galsses.Length;i++) {
-            GameObject goe = Instantiate(bundle.assetBundle.LoadAsset(galsses[i])) as GameObject;//(3)
-            goe.name = galsses[i];
+        for(int i =0;i<glassesNames.Length;i++) {
+            GameObject goe = Instantiate(bundle.assetBundle.LoadAsset(glassesNames[i])) as GameObject;//(3)
+            goe.name = glassesNames[i];
             myGlasses[i] = goe.transform;
             myGlasses[i].SetParent(GameObject.Find("Parent").transform);
             myGlasses[i].position = root.transform.position;

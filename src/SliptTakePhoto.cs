@@ -60,10 +60,10 @@ public class SliptTakePhoto : MonoBehaviour
             }
             photoTimer += Time.deltaTime;
 
-            StartCoroutine(GetCaptrue());
+            StartCoroutine(GetCapture());
         }
     }
-    IEnumerator GetCaptrue()
+    IEnumerator GetCapture()
     {
         // ReadPixels must wait for the end of the frame so the rendered image is complete.
         yield return new WaitForEndOfFrame();
@@ -136,10 +136,10 @@ public class SliptTakePhoto : MonoBehaviour
         WWW img = new WWW(path);
         yield return img;
 
-        Texture2D texutre2D;
+        Texture2D texture2D;
 
-        texutre2D = img.texture;
-        byte[] photo = texutre2D.EncodeToJPG();
+        texture2D = img.texture;
+        byte[] photo = texture2D.EncodeToJPG();
 
 
 
@@ -149,7 +149,7 @@ public class SliptTakePhoto : MonoBehaviour
 
         WWW getData = new WWW("https://m.facedetect.example/api/v2/detection.php?action=detect", wwwform);
         yield return getData;
-        Destroy(texutre2D);
+        Destroy(texture2D);
        
         Debug.Log(getData.text);
     }
