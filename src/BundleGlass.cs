@@ -30,7 +30,7 @@ public class BundleGlass : MonoBehaviour {
     /// layer 30.
     /// </summary>
     public static GameObject[] nineScreenModel = new GameObject[9];
-    public static GameObject[] fourScreenModle = new GameObject[4];
+    public static GameObject[] fourScreenModel = new GameObject[4];
 
     bool canMove;
     bool isClick;
@@ -92,30 +92,30 @@ public class BundleGlass : MonoBehaviour {
 
     #region 换模型
     //通过窗口切换换模型
-    public void EnchangeModel(GameObject obj)
+    public void ExchangeModel(GameObject obj)
     {
         // Swaps a model into the view. With the split screen open it goes into the window chosen
         // by WinIndex, otherwise onto layer 8 as the single face model, with its info copy shown.
-        Debug.Log("EnchangeModel:" + nineScreenModel[WinIndex.nineWinIeIndex]);
+        Debug.Log("ExchangeModel:" + nineScreenModel[WinIndex.nineWinIndex]);
 
         takedGlassesName = obj.name;
-        // nineWinIeIndex is used as an array index, so it must stay within 0..8 or the lookups
+        // nineWinIndex is used as an array index, so it must stay within 0..8 or the lookups
         // throw.
         if (nineScreen.gameObject.active)
         {
-            Debug.Log(nineScreenModel[WinIndex.nineWinIeIndex] == null);
-            if (nineScreenModel[WinIndex.nineWinIeIndex] == null)
+            Debug.Log(nineScreenModel[WinIndex.nineWinIndex] == null);
+            if (nineScreenModel[WinIndex.nineWinIndex] == null)
             {
-                Debug.Log(WinIndex.nineWinIeIndex + " is Null");
-                nineScreenModel[WinIndex.nineWinIeIndex] = obj;
-                SetLayer(obj, 9 + WinIndex.nineWinIeIndex);
+                Debug.Log(WinIndex.nineWinIndex + " is Null");
+                nineScreenModel[WinIndex.nineWinIndex] = obj;
+                SetLayer(obj, 9 + WinIndex.nineWinIndex);
             }
             else
             {
                 Debug.Log("UNNull");
-                SetLayer(nineScreenModel[WinIndex.nineWinIeIndex], 30);
-                nineScreenModel[WinIndex.nineWinIeIndex] = obj;
-                SetLayer(obj, 9 + WinIndex.nineWinIeIndex);
+                SetLayer(nineScreenModel[WinIndex.nineWinIndex], 30);
+                nineScreenModel[WinIndex.nineWinIndex] = obj;
+                SetLayer(obj, 9 + WinIndex.nineWinIndex);
             }
         }
         else
@@ -123,7 +123,7 @@ public class BundleGlass : MonoBehaviour {
             if (temp == null)
             {
                 SetLayer(obj, 8);
-                TakeAround.toInfoModle[obj.name].gameObject.SetActive(true);
+                TakeAround.toInfoModel[obj.name].gameObject.SetActive(true);
                 temp = obj;
             }
             else
@@ -131,9 +131,9 @@ public class BundleGlass : MonoBehaviour {
                 // The face model being replaced goes to layer 30 and its info copy is hidden, so
                 // only one frame and one info copy show at a time.
                 SetLayer(temp, 30);
-                TakeAround.toInfoModle[temp.name].gameObject.SetActive(false);
+                TakeAround.toInfoModel[temp.name].gameObject.SetActive(false);
                 SetLayer(obj, 8);
-                TakeAround.toInfoModle[obj.name].gameObject.SetActive(true);
+                TakeAround.toInfoModel[obj.name].gameObject.SetActive(true);
                 temp = obj;
             }
         }
@@ -202,7 +202,7 @@ public class BundleGlass : MonoBehaviour {
 
     /// <summary>
     /// Loads a frame only when faceObject has no child of that name, so each model is downloaded
-    /// and instantiated at most once. Either way the frame is then swapped in by EnchangeModel.
+    /// and instantiated at most once. Either way the frame is then swapped in by ExchangeModel.
     /// While a load is under way, isClick is false and further clicks leave the swap to that load.
     /// </summary>
     IEnumerator LoadObjOneByOne(string path, string indexName)
@@ -221,7 +221,7 @@ public class BundleGlass : MonoBehaviour {
 
             glassesObj2 = Instantiate(bundle.assetBundle.mainAsset) as GameObject;
             // Unity appends "(Clone)" on Instantiate. Cutting at '(' gives back the bundle name,
-            // and the lookups by name in faceObject and toInfoModle depend on it.
+            // and the lookups by name in faceObject and toInfoModel depend on it.
             glassesObj2.name = glassesObj2.name.Split('(')[0];
             GlassesObj = glassesObj2;
             glassesObj2.transform.parent = GameObject.Find("faceObject").transform;
@@ -253,7 +253,7 @@ public class BundleGlass : MonoBehaviour {
             }
 
             glassesObj2.transform.rotation = Quaternion.identity;
-            // This must run before EnchangeModel, since the split screen and JudgeIsOn index the
+            // This must run before ExchangeModel, since the split screen and JudgeIsOn index the
             // loaded frames by their order.
             RunScript.glassesList.Add(glassesObj2.transform);
             BuildforInfor(glassesObj2, roundTarget);
@@ -265,7 +265,7 @@ public class BundleGlass : MonoBehaviour {
             bundle.Dispose();
             isClick = true;
         }
-        EnchangeModel(glassesObj2);
+        ExchangeModel(glassesObj2);
     }
 
     Material SetRendering(Material material)
@@ -297,7 +297,7 @@ public class BundleGlass : MonoBehaviour {
         
         // (0,1,0,0) is a half turn about Y, so the copy faces opposite to the face model.
         temp.transform.rotation = new Quaternion(0, 1, 0, 0);
-        TakeAround.toInfoModle.Add(obj.name, temp.transform);
+        TakeAround.toInfoModel.Add(obj.name, temp.transform);
 
         RunScript.infoGlassList.Add(temp);
         
@@ -347,7 +347,7 @@ public class BundleGlass : MonoBehaviour {
         {
             Click();
             Debug.Log("-------------Clicked:" + GlassesObj.name);
-            EnchangeModel(GlassesObj);
+            ExchangeModel(GlassesObj);
         }
 
         //根据移动位置判断是否可点

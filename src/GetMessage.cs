@@ -425,7 +425,7 @@ public class GetMessage : MonoBehaviour {
         RunScript.toMarketEWM.Clear();
         RunScript.glassesList.Clear();
         RunScript.glassesIconList.Clear();        
-        TakeAround.toInfoModle.Clear();       
+        TakeAround.toInfoModel.Clear();       
         RunScript.infoGlassList.Clear();
         // Runs after all references are dropped so the destroyed textures and sprites can be
         // freed.

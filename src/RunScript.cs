@@ -193,7 +193,7 @@ public class RunScript : MonoBehaviour {
         bundle.Dispose();
     }
     /// <summary>
-    /// Copies a frame under targetPos for the info view and registers it in TakeAround.toInfoModle
+    /// Copies a frame under targetPos for the info view and registers it in TakeAround.toInfoModel
     /// by name. Dictionary.Add throws if that name is already present.
     /// </summary>
     void BuildforInfor(GameObject obj,Transform targetPos) {
@@ -208,7 +208,7 @@ public class RunScript : MonoBehaviour {
         tempObj.transform.localScale = obj.transform.localScale;
         // (0,1,0,0) is a 180 degree turn about Y.
         tempObj.transform.rotation = new Quaternion(0,1,0,0);
-        TakeAround.toInfoModle.Add(obj.name, tempObj.transform);
+        TakeAround.toInfoModel.Add(obj.name, tempObj.transform);
         infoGlassList.Add(tempObj);
         tempObj.SetActive(false);
     }

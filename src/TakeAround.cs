@@ -7,7 +7,7 @@ public class TakeAround : MonoBehaviour {
     float nowDistance;
     public Transform target;
 
-    public static Dictionary<string, Transform> toInfoModle = new Dictionary<string, Transform>();
+    public static Dictionary<string, Transform> toInfoModel = new Dictionary<string, Transform>();
     public Toggle aroundToggle;
     // Use this for initialization
     void Start () {

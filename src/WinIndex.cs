@@ -3,13 +3,13 @@ using UnityEngine.UI;
 
 public class WinIndex : MonoBehaviour {
 
-    public static int nineWinIeIndex;
+    public static int nineWinIndex;
 
     /// <summary>
     /// Set from the split-window buttons; BundleGlass reads it as the target slot 0..8.
     /// </summary>
     public void GetWinIndex(int layerplus)
     {
-        nineWinIeIndex = layerplus;
+        nineWinIndex = layerplus;
     }
 }

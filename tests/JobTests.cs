@@ -242,7 +242,7 @@ public class JobTests : Session
         Assert.Empty(Children("ShowArea"));
         Assert.Empty(Children("EWMZone"));
         Assert.Empty(RunScript.glassesDic);
-        Assert.Empty(TakeAround.toInfoModle);
+        Assert.Empty(TakeAround.toInfoModel);
         Assert.False(Find("InfoPage").activeSelf || Find("NineWindows").activeSelf || OneToNine.isSlipScreen);
         Assert.StartsWith("showBackPress", AndroidJavaObject.Calls.Last());
         Run("send GetMessage ShowMessage @" + dir + "/catalogue.json", "frames 5");
