@@ -27,20 +27,20 @@ public class CreatEWMtoMarket : MonoBehaviour {
     /// second call with the same key throws because toMarketEWM.Add rejects duplicates.
     /// </summary>
     public void BuildMyEWM(string str) {
-        Image image2 = GameObject.Instantiate(rootImg) as Image;
-        image2.transform.SetParent(GameObject.Find("EWMZone").transform);
+        Image image = GameObject.Instantiate(rootImg) as Image;
+        image.transform.SetParent(GameObject.Find("EWMZone").transform);
         // Parks the new QR image far off screen so it exists for later sprite lookup without being
         // visible in EWMZone.
-        image2.rectTransform.position = new Vector3(5000, 5000, 5000);
+        image.rectTransform.position = new Vector3(5000, 5000, 5000);
 
         // Index 3 of the glassesDic entry is goodId, following the order ShowMessage adds name,
         // price, icon, id.
-        Build(image2, RunScript.glassesDic[str][3]);
-        image2.name = RunScript.glassesDic[str][0];
+        Build(image, RunScript.glassesDic[str][3]);
+        image.name = RunScript.glassesDic[str][0];
         Debug.Log(str + "  " + RunScript.glassesDic[str][3]);
         // Adds full alpha so the copy is opaque even if the rootImg template was transparent.
-        image2.color += new Color(0, 0, 0, 1);
-        RunScript.toMarketEWM.Add(str, image2);
+        image.color += new Color(0, 0, 0, 1);
+        RunScript.toMarketEWM.Add(str, image);
     }
 
     /// <summary>

@@ -31,24 +31,24 @@ public class ReceiveJson : MonoBehaviour
     /// </summary>
     public void ShowMessage(string str)
     {
-        JsonData jd2 = JsonMapper.ToObject(str);
-        JsonData jd_ = jd2["glassesInfo"];
+        JsonData jd = JsonMapper.ToObject(str);
+        JsonData glassesInfo = jd["glassesInfo"];
 
-        JsonData versionJd = jd2["version"];
+        JsonData versionJd = jd["version"];
         // Version must be an integer in the JSON; a value such as 2.0 makes int.Parse throw.
         RunScript.version = int.Parse(versionJd.ToString());
 
-        for (int i = 0; i < jd_.Count; i++)
+        for (int i = 0; i < glassesInfo.Count; i++)
         {
-            string glassName = jd_[i]["assetbundleName"].ToString();
+            string glassName = glassesInfo[i]["assetbundleName"].ToString();
             // glassesName keeps the catalogue order. A duplicate assetbundleName makes
             // glassesDic.Add throw partway through, leaving glassesName with that entry added.
             RunScript.glassesName.Add(glassName);
             RunScript.glassesDic.Add(glassName, new List<string>());
-            RunScript.glassesDic[glassName].Add(jd_[i]["glassesName"].ToString());
-            RunScript.glassesDic[glassName].Add(jd_[i]["price"].ToString());
-            RunScript.glassesDic[glassName].Add(jd_[i]["glassesIConName"].ToString());
-            RunScript.glassesDic[glassName].Add(jd_[i]["goodId"].ToString());
+            RunScript.glassesDic[glassName].Add(glassesInfo[i]["glassesName"].ToString());
+            RunScript.glassesDic[glassName].Add(glassesInfo[i]["price"].ToString());
+            RunScript.glassesDic[glassName].Add(glassesInfo[i]["glassesIConName"].ToString());
+            RunScript.glassesDic[glassName].Add(glassesInfo[i]["goodId"].ToString());
         }
 
         // The scene switch happens only after all entries are stored, so scene 1 starts with the

@@ -67,10 +67,10 @@ public class RunScript : MonoBehaviour {
         if(canBuild && !isBuild) {
                 for(int i = 0;i < glassesDic.Count;i++) {
                 try {
-                    LoadMainGameObject1("file://" + Application.persistentDataPath + "/", glassesName[i]);
+                    LoadGlassesIcon("file://" + Application.persistentDataPath + "/", glassesName[i]);
                 }
                 finally {
-                    // Turns the grid back on after LoadMainGameObject1 switched it off, so the new
+                    // Turns the grid back on after LoadGlassesIcon switched it off, so the new
                     // tiles get placed. The timer below switches it off again.
                     stopLayoutTimer = 0;
                     needLayout.GetComponent<RectTransform>().localScale = new Vector3(1,1,1);
@@ -157,7 +157,7 @@ public class RunScript : MonoBehaviour {
         bundle.assetBundle.Unload(false);
         bundle.Dispose();
     }
-    void LoadMainGameObject1(string path,string name) {
+    void LoadGlassesIcon(string path,string name) {
         needLayout.GetComponent<GridLayoutGroup>().enabled = true;
         // The icon is read from persistentDataPath, using the entry's third item plus ".png".
         string iconPath = path + glassesDic[name][2] + ".png";
