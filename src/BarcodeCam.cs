@@ -24,22 +24,20 @@ public class BarcodeCam : MonoBehaviour {
 		this.encoded = new Texture2D(512,512);
 
 		// encode barcode
-		var w = SavePicAndShow.Lastresult;;
         // UTF-8 lets non-ASCII characters in the link be encoded correctly.
         var opt = new System.Collections.Generic.Dictionary<EncodeHintType, object>(); //增加编码格式设置
         opt.Add(EncodeHintType.CHARACTER_SET, "UTF-8");
 
-        var encoded = new MultiFormatWriter().encode(w, BarcodeFormat.QR_CODE, 512, 512, opt); 
+        var bitMatrix = new MultiFormatWriter().encode(SavePicAndShow.Lastresult, BarcodeFormat.QR_CODE, 512, 512, opt); 
 
 		// get a texture
-		var length = encoded.Width;
-		var width = encoded.Width;
+		var width = bitMatrix.Width;
 
-		for (var columns = 0 ; columns < length ; columns++) 
+		for (var columns = 0 ; columns < width ; columns++) 
 		{ 
 			for (var rows = 0 ; rows < width ; rows++) 
 			{ 
-				if(encoded[columns,rows]) 
+				if(bitMatrix[columns,rows]) 
 				{ 
 					// SetPixel takes x first, so the inner index is used as the x coordinate.
 					this.encoded.SetPixel(rows , columns , Color.black); 
@@ -53,7 +51,7 @@ public class BarcodeCam : MonoBehaviour {
 		// Apply sends the SetPixel changes to the GPU; without it the sprite shows stale pixels.
 		this.encoded.Apply();
 		EWM.GetComponent<Image> ().sprite = 
-			Sprite.Create ((Texture2D)this.encoded, new Rect (0, 0,512,512), new Vector2 (0.5f, 0.5f));
+			Sprite.Create (this.encoded, new Rect (0, 0,512,512), new Vector2 (0.5f, 0.5f));
 	}
 		
 	void Start () {

@@ -27,7 +27,7 @@ public class CreatEWMtoMarket : MonoBehaviour {
     /// second call with the same key throws because toMarketEWM.Add rejects duplicates.
     /// </summary>
     public void BuildMyEWM(string str) {
-        Image image = GameObject.Instantiate(rootImg) as Image;
+        Image image = GameObject.Instantiate(rootImg);
         image.transform.SetParent(GameObject.Find("EWMZone").transform);
         // Parks the new QR image far off screen so it exists for later sprite lookup without being
         // visible in EWMZone.
@@ -60,10 +60,9 @@ public class CreatEWMtoMarket : MonoBehaviour {
         // The encoder may return a matrix of a different size than requested, so the loops below
         // use its own Width.
         bitMatrix = new MultiFormatWriter().encode(s, ZXing.BarcodeFormat.QR_CODE, 512, 512, multiFormatWriterOptions);
-        int num1 = bitMatrix.Width;
-        for (int i = 0, maxi = bitMatrix.Width; i < maxi; i++)
+        for (int i = 0; i < bitMatrix.Width; i++)
         {
-            for (int j = 0; j < num1; j++)
+            for (int j = 0; j < bitMatrix.Width; j++)
             {
                 // Row i becomes texture y, so the image is flipped vertically relative to the
                 // matrix; QR codes still scan when mirrored this way.

@@ -25,10 +25,9 @@ public class GlassesInfoPage : MonoBehaviour {
                 Debug.Log("Name:"+RunScript.toMarketEWM[BundleGlass.takedGlassesName].sprite.name);
                  toggleImg.GetComponent<UnityEngine.UI.Image>().sprite = RunScript.toMarketEWM[BundleGlass.takedGlassesName].sprite;
          
-            UnityEngine.UI.Image temp = toggleImg.GetComponent < UnityEngine.UI.Image >();
             // Forces full alpha so the copied QR code is visible even if the toggle image started
             // transparent.
-            temp.color += new Color(0, 0, 0, 1); 
+            toggleImg.GetComponent<UnityEngine.UI.Image>().color += new Color(0, 0, 0, 1); 
         }
     }
 }

@@ -43,12 +43,9 @@ public class OneToNine : MonoBehaviour
         {
             //改变子框架的层级
             glass.gameObject.layer = 9 + layer;
-            Transform glass0 = glass.GetChild(0);
-            Transform glass1 = glass.GetChild(1);
-            Transform glass2 = glass.GetChild(2);
-            glass0.gameObject.layer = 9 + layer;
-            glass1.gameObject.layer = 9 + layer;
-            glass2.gameObject.layer = 9 + layer;
+            glass.GetChild(0).gameObject.layer = 9 + layer;
+            glass.GetChild(1).gameObject.layer = 9 + layer;
+            glass.GetChild(2).gameObject.layer = 9 + layer;
 
             BundleGlass.nineScreenModel[layer] = glass.gameObject;
 

@@ -219,15 +219,13 @@ public class RunScript : MonoBehaviour {
         if(glassesIconList.Count == 1) {
             WWW bundle = new WWW(path);
             yield return bundle;
-            Texture2D texture = new Texture2D(388, 367);
-            texture = bundle.texture;
+            Texture2D texture = bundle.texture;
             bundle.Dispose();
             // Every tile starts with the prefab's sprite, whose texture is shared and stays.
             if (icon.sprite != GlassesIcon.transform.GetChild(0).GetComponent<Image>().sprite) DestroyImmediate(icon.sprite.texture, true);
-            Sprite sp = new Sprite();
             // The downloaded image must be at least 388 by 367 pixels, or Sprite.Create rejects
             // the rect.
-            sp = Sprite.Create(texture, new Rect(0, 0, 388, 367),new Vector2(0.5f,0.5f));
+            Sprite sp = Sprite.Create(texture, new Rect(0, 0, 388, 367),new Vector2(0.5f,0.5f));
             icon.sprite = sp;
             SelectedGlasses.sprite = sp;
             texture = null;
@@ -238,12 +236,10 @@ public class RunScript : MonoBehaviour {
         else {
             WWW bundle = new WWW(path);
             yield return bundle;
-            Texture2D texture = new Texture2D(388, 367);
-            texture = bundle.texture;
+            Texture2D texture = bundle.texture;
             bundle.Dispose();
             if (icon.sprite != GlassesIcon.transform.GetChild(0).GetComponent<Image>().sprite) DestroyImmediate(icon.sprite.texture, true);
-            Sprite sp = new Sprite();
-            sp = Sprite.Create(texture, new Rect(0, 0, 388, 367),new Vector2(0.5f,0.5f));
+            Sprite sp = Sprite.Create(texture, new Rect(0, 0, 388, 367),new Vector2(0.5f,0.5f));
             icon.sprite = sp;
             texture = null;
             Resources.UnloadUnusedAssets();

@@ -84,8 +84,8 @@ public class SavePicAndShow : MonoBehaviour {
 
 		// The previews show this capture's texture from here on, so the previous capture's is released.
 		if (myTexAdd.sprite) Destroy (myTexAdd.sprite.texture);
-		myTexAdd.sprite = Sprite.Create ((Texture2D)tex, new Rect (0, 0, UnityEngine.Screen.width, UnityEngine.Screen.height), new Vector2 (0.5f, 0.5f));
-		bigTex.sprite = Sprite.Create ((Texture2D)tex, new Rect (0, 0, UnityEngine.Screen.width, UnityEngine.Screen.height), new Vector2 (0.5f, 0.5f));
+		myTexAdd.sprite = Sprite.Create (tex, new Rect (0, 0, UnityEngine.Screen.width, UnityEngine.Screen.height), new Vector2 (0.5f, 0.5f));
+		bigTex.sprite = Sprite.Create (tex, new Rect (0, 0, UnityEngine.Screen.width, UnityEngine.Screen.height), new Vector2 (0.5f, 0.5f));
 
 		// 字符串 base64 图片
 		base64 = Convert.ToBase64String(imagebytes);
