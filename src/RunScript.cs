@@ -175,11 +175,11 @@ public class RunScript : MonoBehaviour {
     IEnumerator LoadALLGameObject(string path,string[] glassesNames) {
         // The bundle is cached under version 2, and a different number forces a new download.
         // myGlasses must already hold at least glassesNames.Length slots.
-        WWW bundle = WWW.LoadFromCacheOrDownload(path,2);//(1)
+        WWW bundle = WWW.LoadFromCacheOrDownload(path,2);
         Debug.Log(bundle.GetHashCode());
-        yield return bundle;//(2)
+        yield return bundle;
         for(int i =0;i<glassesNames.Length;i++) {
-            GameObject goe = Instantiate(bundle.assetBundle.LoadAsset(glassesNames[i])) as GameObject;//(3)
+            GameObject goe = Instantiate(bundle.assetBundle.LoadAsset(glassesNames[i])) as GameObject;
             goe.name = glassesNames[i];
             myGlasses[i] = goe.transform;
             myGlasses[i].SetParent(GameObject.Find("Parent").transform);
@@ -189,7 +189,7 @@ public class RunScript : MonoBehaviour {
         }
 
 
-        bundle.assetBundle.Unload(false);//(4)
+        bundle.assetBundle.Unload(false);
         bundle.Dispose();
     }
     /// <summary>
