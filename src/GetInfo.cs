@@ -53,9 +53,8 @@ public class GetInfo : MonoBehaviour {
 
         WWW img = new WWW(path);
         yield return img;
-        Texture2D texture2D;
         // The texture comes from the download, and is released once it has been sent.
-        texture2D = img.texture;
+        Texture2D texture2D = img.texture;
 
         byte[] photo = texture2D.EncodeToJPG();
 

@@ -136,9 +136,7 @@ public class SliptTakePhoto : MonoBehaviour
         WWW img = new WWW(path);
         yield return img;
 
-        Texture2D texture2D;
-
-        texture2D = img.texture;
+        Texture2D texture2D = img.texture;
         byte[] photo = texture2D.EncodeToJPG();
 
 
